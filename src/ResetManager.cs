@@ -30,6 +30,9 @@ public partial class ResetManager : MonoBehaviour
 
     public bool spacePressed;
 
+    //enemies record where they start once, before the first reset
+    bool positionsSet = false;
+
 
     // Start is called before the first frame update
     void Start()
@@ -58,6 +61,109 @@ public partial class ResetManager : MonoBehaviour
         // Latches on the first press; nothing here clears it again.
         if (spacePressed == false && Input.GetKeyDown((KeyCode.Space)))
             spacePressed = true;
+    }
+
+    /// <summary>
+    /// Puts the world back as it was at the start of the loop, then waits behind the start menu.
+    /// </summary>
+    public void Reset()
+    {
+        loading = true;
+
+        //close the shop and the inventory before the player is held still
+        if (shopManScript.insideShop != 0)
+        {
+            shopManScript.CloseShop();
+        }
+        plrInventory.CloseInventory();
+        coin.SetActive(false);
+        cash.SetActive(false);
+
+        //player back to the start, full and still behind the start menu
+        plrScript.startMenu.SetActive(true);
+        plrScript.inShop = true;
+        player.transform.position = plrScript.startingPos;
+        plrScript.hunger = 100;
+
+        //enemies back alive where they started
+        foreach (GameObject enemy in enemies)
+        {
+            Enemy eScript = enemy.GetComponent<Enemy>();
+            RangedEnemy reScript = enemy.GetComponent<RangedEnemy>();
+
+            if (positionsSet == false)
+            {
+                if (eScript != null)
+                {
+                    eScript.SetPos();
+                }
+                else
+                {
+                    reScript.SetPos();
+                }
+            }
+
+            enemy.SetActive(true);
+            if (eScript != null)
+            {
+                enemy.transform.position = eScript.startingPos;
+                eScript.hP = eScript.maxHP;
+            }
+            else
+            {
+                enemy.transform.position = reScript.startingPos;
+                reScript.hP = reScript.maxHP;
+            }
+        }
+        positionsSet = true;
+
+        //chests closed again
+        foreach (GameObject chest in chests)
+        {
+            chest.GetComponent<SpriteRenderer>().sprite = closedChest;
+            chest.GetComponent<BoxCollider2D>().enabled = true;
+        }
+
+        //traps and enemy bullets gone
+        foreach (GameObject trap in GameObject.FindGameObjectsWithTag("Trap"))
+        {
+            Destroy(trap);
+        }
+        plrScript.trapsPlaced = 0;
+
+        foreach (GameObject bullet in GameObject.FindGameObjectsWithTag("Ebullet"))
+        {
+            Destroy(bullet);
+        }
+
+        //empty the inventory; shields are not taken off through ChangeAttribute, which would count a used one as a death
+        for (int i = 0; i < plrInventory.invArrLength; i++)
+        {
+            if (plrInventory.inventory[i] != null && plrInventory.inventory[i].attribute != Attribute.Invincibility)
+            {
+                plrInventory.ChangeAttribute(false, plrInventory.inventory[i], i);
+            }
+            plrInventory.inventory[i] = null;
+            plrInventory.bodyParts[i].GetComponent<Image>().sprite = partIcons[i];
+        }
+        plrScript.hits = 0;
+
+        //restock the shops with brand new entries
+        foreach (ShopManager.ShopItems[] shop in shopManScript.shopItems)
+        {
+            foreach (ShopManager.ShopItems item in shop)
+            {
+                if (item != null && item.itemButton != null)
+                {
+                    Destroy(item.itemButton.gameObject);
+                    Destroy(item.priceTxtBox.gameObject);
+                }
+            }
+        }
+        shopManScript.CreateShops();
+
+        loading = false;
+        StartCoroutine(ResetGame());
     }
 
     /// <summary>
