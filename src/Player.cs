@@ -203,7 +203,8 @@ public class Player : MonoBehaviour
         traps = new GameObject[maxTraps];
 
         StartCoroutine(TimedHunger());
-     
+
+        LoadGame();
     }
 
     void Update()
@@ -301,9 +302,6 @@ public class Player : MonoBehaviour
         }
     }
     
-    /// <summary>
-    /// Nothing in Player calls this; if nothing calls it, saved values are not restored.
-    /// </summary>
     public void LoadGame()//Loads all variables upon Start
     {
         money = PlayerPrefs.GetFloat("Money", 0f);
