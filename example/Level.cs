@@ -231,8 +231,9 @@ public class Level
         var buttons = shops.shopItems.SelectMany(s => s).Where(i => i != null && i.itemButton != null).Select(i => i.itemButton)
             .Concat(inventory.bodyParts.Select(b => b.GetComponent<Button>()));
         var button = buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy && (b.name == name || b.GetComponentInChildren<TMP_Text>()?.text == name));
-        button?.onClick.Invoke();
-        return button != null;
+        if (button is null) return false;
+        button.onClick.Invoke();
+        return true;
     }
 
     public string Status()

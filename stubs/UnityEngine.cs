@@ -276,7 +276,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool started;
-        internal bool Live => enabled && !Gone && gameObject.activeInHierarchy && Engine.scene.Contains(gameObject);
+        internal bool Live => enabled && gameObject.activeInHierarchy;
 
         internal override Component Copy()
         {
