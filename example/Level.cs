@@ -133,8 +133,8 @@ public class Level
         Body("Map", "wallColliderOutside", new Vector3(-40, 0), 200, true, false, 120);
         Body("House", "wallColliderInside", new Vector3(-15, -42), 6, true, false);
         Body("Water", "waterCollider", new Vector3(-15, -18), 6, true, false);
-        Body("WallNorth", "Walls", new Vector3(-40, 60), 200, false, false);
-        Body("WallSouth", "Walls", new Vector3(-40, -60), 200, false, false);
+        Body("WallNorth", "Walls", new Vector3(-40, 60), 200, false, false, 1);
+        Body("WallSouth", "Walls", new Vector3(-40, -60), 200, false, false, 1);
         Body("WallWest", "Walls", new Vector3(-140, 0), 1, false, false, 120);
         Body("WallEast", "Walls", new Vector3(60, 0), 1, false, false, 120);
         hole = Body("Hole", "Hole", new Vector3(-3, -36), 2, false, false);

@@ -31,10 +31,10 @@ public class OneWayAppear : MonoBehaviour
     void Update()
     {
         //This is place at the last part of the map, when the player steps through this invisible gate, the boss phase begins.  
-        if (player.GetComponent<Player>().bossActive == true)
+        if (player.GetComponent<Player>().bossActive == true && player.GetComponent<Player>().bossDead == false)
         {
-            // Runs every frame while bossActive is set; repeated SetActive(true) calls have no
-            // further effect.
+            // Runs every frame while bossActive is set and the boss lives, so a dead boss stays
+            // down; repeated SetActive(true) calls have no further effect.
             trees.SetActive(true);
             sWall.SetActive(true);
             bossWall.SetActive(true);

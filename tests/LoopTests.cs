@@ -27,6 +27,7 @@ public class LoopTests
         var g = new Game().Started();
         var level = g.level;
         level.enemies[0].TakeDamage(100);
+        float damage = g.player.damageMod, speed = g.player.speedMod;
         g.player.money = 100;
         g.Step("30 W");
         Assert.False(level.chest.GetComponent<BoxCollider2D>().enabled);
@@ -37,7 +38,7 @@ public class LoopTests
         g.Step("");
         g.Step("E");
         Assert.Equal(new[] { "Item0", "Item2" }, level.inventory.inventory.Where(i => i != null).Select(i => i.itemName));
-        Assert.Equal(1.5f, g.player.damageMod);
+        Assert.Equal(damage + 0.5f, g.player.damageMod);
 
         g.player.transform.position = new Vector3(-3, -33);
         g.Step("30 S");
@@ -49,8 +50,7 @@ public class LoopTests
         Assert.Equal(level.reset.closedChest, level.chest.GetComponent<SpriteRenderer>().sprite);
         Assert.True(level.chest.GetComponent<BoxCollider2D>().enabled);
         Assert.All(level.inventory.inventory, Assert.Null);
-        Assert.Equal(1f, g.player.damageMod);
-        Assert.Equal(1f, g.player.speedMod);
+        Assert.Equal((damage, speed), (g.player.damageMod, g.player.speedMod));
         Assert.True(level.shops.shopItems[0][0].itemButton != null);
         Assert.Equal(0, Time.timeScale);
         Assert.True(level.startMenu.activeSelf);
