@@ -149,12 +149,13 @@ public class Inventory : MonoBehaviour
             }
         }
 
-        // Cancelling a swap leaves partClicked, canSwitch and coroutineStarted as they were, so
-        // the swap flags are not reset.
         if (waiting && Input.GetKeyDown(KeyCode.I)) //Shop corroutine closing functionality
         {
             StopAllCoroutines();
                 waiting = false;
+            partClicked = false;
+            canSwitch = false;
+            coroutineStarted = false;
             CloseInventory();
 
         }
