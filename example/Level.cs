@@ -22,7 +22,9 @@ public class Level
     public readonly RangedEnemy ranged;
     public readonly Boss boss;
     public readonly Transform canvas;
-    public readonly TMP_Text interactText;
+    public readonly TMP_Text interactText, selectionText;
+    public readonly TMP_Dropdown[] dropdowns;
+    readonly Button showSelection;
 
     public Level()
     {
@@ -77,6 +79,17 @@ public class Level
             inventory.bodyParts[i].AddComponent<Image>().sprite = partIcons[i];
             inventory.bodyParts[i].AddComponent<Button>().onClick.AddListener(() => inventory.BodyPartClicked(part));
         }
+
+        // The TextMeshPro dropdown sample: a plain dropdown, one with a placeholder (-1) and a button.
+        var sample = Ui("DropdownSample").AddComponent<DropdownSample>();
+        selectionText = Ui("SelectionText", sample.transform).AddComponent<TextMeshProUGUI>();
+        dropdowns = new[] { "Dropdown", "DropdownWithPlaceholder" }.Select(n => Ui(n, sample.transform).AddComponent<TMP_Dropdown>()).ToArray();
+        dropdowns[1].value = -1;
+        Set(sample, "text", selectionText);
+        Set(sample, "dropdownWithoutPlaceholder", dropdowns[0]);
+        Set(sample, "dropdownWithPlaceholder", dropdowns[1]);
+        showSelection = Ui("ShowSelection", sample.transform).AddComponent<Button>();
+        showSelection.onClick.AddListener(sample.OnButtonClick);
 
         // Shops: the manager, its prefabs, its placeholder items and five Shop triggers.
         var manager = Make("ShopManager", "Untagged", Vector3.zero);
@@ -229,7 +242,7 @@ public class Level
     public bool Click(string name)
     {
         var buttons = shops.shopItems.SelectMany(s => s).Where(i => i != null && i.itemButton != null).Select(i => i.itemButton)
-            .Concat(inventory.bodyParts.Select(b => b.GetComponent<Button>()));
+            .Concat(inventory.bodyParts.Select(b => b.GetComponent<Button>())).Append(showSelection);
         var button = buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy && (b.name == name || b.GetComponentInChildren<TMP_Text>()?.text == name));
         if (button is null) return false;
         button.onClick.Invoke();
@@ -243,6 +256,7 @@ public class Level
         string status = string.Format(c, "frame {0} pos {1} money {2} hunger {3} deaths {4} kills {5} damage {6:0.###} speed {7:0.###} moneyMod {8:0.###} hits {9} inShop {10} items [{11}]",
             Engine.frame, (Vector2)p.transform.position, p.money, p.hunger, p.deaths, p.enemiesKilled, p.damageMod, p.speedMod, p.moneyMod, p.hits, p.inShop,
             string.Join(", ", inventory.inventory.Where(i => i != null).Select(i => i.itemName)));
+        if (selectionText.text != "") status += " | dropdowns: " + selectionText.text.Replace("\n", " ");
         if (startMenu.activeSelf) status += " | menu: " + p.startText.text.Replace("\n", " ");
         if (shops.insideShop != 0)
             status += " | shop: " + string.Join(", ", shops.shopItems[shops.insideShop - 1].Where(i => i.itemButton != null).Select(i => i.itemTxt + " " + i.priceTxt));
