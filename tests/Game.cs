@@ -14,7 +14,8 @@ public class Game
 
     public Game(string prefs = null)
     {
-        this.prefs = prefs ?? Path.GetTempFileName();
+        this.prefs = prefs ?? Path.Combine(Path.GetTempPath(), "timeloop-test-prefs.txt");
+        if (prefs == null) File.Delete(this.prefs);
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", this.prefs);
         level = new Level();
     }
