@@ -2,7 +2,6 @@
 // fills their inspector fields, and runs frames from typed input. Sprites are blank placeholders and
 // the 45 items are placeholders too.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -17,11 +16,11 @@ public class Level
     public readonly Inventory inventory;
     public readonly ShopManager shops;
     public readonly ResetManager reset;
-    public readonly GameObject cursor, startMenu, chest, hole, gate;
+    public readonly GameObject startMenu, chest, gate;
     public readonly Enemy[] enemies;
     public readonly RangedEnemy ranged;
     public readonly Boss boss;
-    public readonly Transform canvas;
+    readonly Transform canvas;
     public readonly TMP_Text interactText, selectionText;
     public readonly TMP_Dropdown[] dropdowns;
     readonly Button showSelection;
@@ -46,7 +45,7 @@ public class Level
         camera.AddComponent<Camera>();
         Set(camera.AddComponent<CameraFollow>(), "Player", p);
 
-        cursor = Body("Cursor", "Untagged", start, 0.2f, true, true);
+        var cursor = Body("Cursor", "Untagged", start, 0.2f, true, true);
         cursor.AddComponent<FollowMouse>();
         cursor.AddComponent<SpriteRenderer>();
         player.cursor = cursor;
@@ -150,7 +149,7 @@ public class Level
         Body("WallSouth", "Walls", new Vector3(-40, -60), 200, false, false, 1);
         Body("WallWest", "Walls", new Vector3(-140, 0), 1, false, false, 120);
         Body("WallEast", "Walls", new Vector3(60, 0), 1, false, false, 120);
-        hole = Body("Hole", "Hole", new Vector3(-3, -36), 2, false, false);
+        Body("Hole", "Hole", new Vector3(-3, -36), 2, false, false);
         chest = Body("Chest", "Chest", new Vector3(-3, -24), 1, true, false);
         chest.AddComponent<Chests>().data = shops.allItems[0];
         chest.AddComponent<SpriteRenderer>().sprite = Blank("closedChest");

@@ -390,7 +390,7 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 right => new Vector2(1, 0);
-        public float magnitude => MathF.Sqrt(x * x + y * y);
+        internal float magnitude => MathF.Sqrt(x * x + y * y);
 
         public void Normalize()
         {
@@ -424,7 +424,7 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        internal static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     }
 
     public struct Quaternion
@@ -469,7 +469,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Rad2Deg = 180f / MathF.PI;
-        public const float Deg2Rad = MathF.PI / 180f;
+        internal const float Deg2Rad = MathF.PI / 180f;
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Abs(float f) => Math.Abs(f);
         // Halves round to even, as in Unity.
