@@ -255,7 +255,10 @@ public class Inventory : MonoBehaviour
         contestedItem = item;
 
         OpenInventory(); //Opens inventory and closes shop, letting the player choose what to unequip
-        shopScript.CloseShop();
+        if (shopScript.insideShop != 0) //A chest's item comes with no shop open
+        {
+            shopScript.CloseShop();
+        }
 
         waiting = true;
         yield return new WaitUntil(() => canSwitch); //Waits until the player confirmed if they want to switch or not, which is based on the item that they tried to buy. IE. Weapons can be thrown out if the player tried to buy a weapon

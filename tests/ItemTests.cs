@@ -121,4 +121,18 @@ public class ItemTests
         Assert.Null(g.level.inventory.inventory[1]);
         Assert.Equal(1.5f, g.player.damageMod);
     }
+
+    [Fact]
+    public void AChestItemForAFullSlotStartsTheSwap()
+    {
+        var g = new Game().Started();
+        var inventory = g.level.inventory;
+        inventory.BoughtItem(g.level.shops.allItems[9]);
+        inventory.BoughtItem(g.level.shops.allItems[18]);
+        g.Step("30 W");
+        Assert.True(inventory.inventoryUI.activeSelf);
+        g.level.Click("Hat");
+        g.Step("3");
+        Assert.Equal("Item0", inventory.inventory[0].itemName);
+    }
 }
