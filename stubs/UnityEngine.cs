@@ -72,12 +72,13 @@ namespace UnityEngine
                 rb.transform.position += (Vector3)(rb.velocity * Time.deltaTime);
 
             var colliders = live.SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(c => c.enabled).ToList();
+            var moves = colliders.Select(c => c.body != null).ToList();
             var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     BoxCollider2D a = colliders[i], b = colliders[j];
-                    if (a.gameObject != b.gameObject && (a.body != null || b.body != null) && a.Overlaps(b))
+                    if (a.gameObject != b.gameObject && (moves[i] || moves[j]) && a.Overlaps(b))
                         now.Add((a, b));
                 }
             var old = contacts;
