@@ -116,8 +116,12 @@ public class Enemy : MonoBehaviour
                 break;
             case 3:
                 pscript.moneyMod -= 0.05f;
-                // At moneyMod 1, 1/1 takes 1 gold here and 1 more below; as moneyMod nears zero
-                // the loss grows without bound.
+                // moneyMod stops at 0.05, so 1 / moneyMod never nears zero nor turns negative.
+                if (pscript.moneyMod < 0.05f)
+                {
+                    pscript.moneyMod = 0.05f;
+                }
+                // At moneyMod 1, 1/1 takes 1 gold here and 1 more below; at 0.05, 20 each.
                 pscript.money -= Mathf.RoundToInt(1 / pscript.moneyMod);
                 break;
             

@@ -174,6 +174,14 @@ public class PlayTests
         Assert.Equal(1, g.player.deaths);
         Assert.Equal(8, g.player.money);
         Assert.Equal(0.95f, g.player.moneyMod, 4);
+
+        for (int i = 0; i < 18; i++) enemy.Steal();
+        g.player.money = 100;
+        g.Started();
+        enemy.transform.position = At(0, -29);
+        g.Step(Game.Frames(1) + "");
+        Assert.Equal(2, g.player.deaths);
+        Assert.Equal((60f, 0.05f), (g.player.money, g.player.moneyMod));
     }
 
     [Theory]
