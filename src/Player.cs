@@ -429,7 +429,8 @@ public class Player : MonoBehaviour
         {
             dash.PwrCooldown();
 
-            if (dash.pwrDone)
+            // Only a dash still running is ended, so a shift-walk during the cooldown stays halved.
+            if (dash.pwrDone && _speed > _maxSpeed)
             {
                 _speed = _maxSpeed;
                 dashSpeed = 50;
