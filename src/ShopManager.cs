@@ -297,19 +297,15 @@ public class ShopManager : MonoBehaviour
             cashBox.text = ((int)plr.money).ToString();
             player.GetComponent<Inventory>().BoughtItem(shopItems[shopNum][shopIndex].itemRef);
 
-            // These equal shopIndex and shopNum, as the constructor stored them, so itemRef is the
-            // same entry.
-            var sI = shopItems[shopNum][shopIndex].shopIndex;
-            var sN = shopItems[shopNum][shopIndex].shopNumber;
-            var itemRef = shopItems[sN][sI];
-            Destroy(itemRef.itemButton.gameObject);
-            Destroy(itemRef.priceTxtBox.gameObject);
+            var boughtItem = shopItems[shopNum][shopIndex];
+            Destroy(boughtItem.itemButton.gameObject);
+            Destroy(boughtItem.priceTxtBox.gameObject);
 
             // Every item listed after the bought one moves up one 40-unit row; buying slot 2 lifts
             // slots 3 to 8.
-            foreach (var item in shopItems[sN])
+            foreach (var item in shopItems[shopNum])
             {
-                if (item.itemButton != null && item.shopIndex > sI)
+                if (item.itemButton != null && item.shopIndex > shopIndex)
                 {
                     item.itemButton.transform.localPosition = new Vector3(item.itemButton.transform.localPosition.x, item.itemButton.transform.localPosition.y + 40, item.itemButton.transform.localPosition.z);
                     item.priceTxtBox.transform.localPosition = new Vector3(item.priceTxtBox.transform.localPosition.x, item.priceTxtBox.transform.localPosition.y + 40, item.priceTxtBox.transform.localPosition.z);
