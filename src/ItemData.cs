@@ -6,11 +6,11 @@ using UnityEngine;
 [CreateAssetMenu] //CreateAssetMenu to tell the builder it's an asset they can create and fill with different assets
 public class ItemData : ScriptableObject
 {
+    public int iid;
     /// <summary>
     /// Hat items fill slot 0 first and then slot 1, so part values double as inventory indexes for
     /// every other part.
     /// </summary>
-    public int iid;
     public Part part;
     public int cost;
     public string itemName;
